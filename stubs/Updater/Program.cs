@@ -1,0 +1,91 @@
+// Stand-in for the updater program (calriVioUpdate.exe) that AutoUpdate starts. It serves the pipe
+// "DownLoadFile": "ready" is answered "ready"; a plist message with FilePath and URI downloads URI to
+// FilePath and is answered with the outcome; "quit" ends the program.
+using System;
+using System.IO;
+using System.IO.Pipes;
+using System.Net;
+using System.Text;
+using System.Xml.Linq;
+
+namespace calriVioUpdate
+{
+    internal static class Program
+    {
+        private static void Main(string[] args)
+        {
+            while (true)
+            {
+                using (NamedPipeServerStream pipe = new NamedPipeServerStream("DownLoadFile", PipeDirection.InOut, 1))
+                {
+                    pipe.WaitForConnection();
+                    StreamReader reader = new StreamReader(pipe, new UTF8Encoding(false));
+                    StreamWriter writer = new StreamWriter(pipe, new UTF8Encoding(false)) { AutoFlush = true };
+                    string message = reader.ReadLine();
+                    if (message == null)
+                    {
+                        continue;
+                    }
+                    if (message == "quit")
+                    {
+                        return;
+                    }
+                    try
+                    {
+                        writer.WriteLine(message == "ready" ? "ready" : Download(message));
+                    }
+                    catch (IOException)
+                    {
+                        // The client went away before the answer.
+                    }
+                }
+            }
+        }
+
+        private static string Download(string message)
+        {
+            string filePath;
+            Uri uri;
+            try
+            {
+                XElement plist = XElement.Parse(message);
+                filePath = (string)plist.Element("FilePath");
+                uri = new Uri((string)plist.Element("URI"));
+            }
+            catch (Exception)
+            {
+                return "BadRequest";
+            }
+            if (string.IsNullOrEmpty(filePath))
+            {
+                return "BadRequest";
+            }
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(uri, filePath);
+                }
+                return "Success";
+            }
+            catch (WebException ex)
+            {
+                switch (ex.Status)
+                {
+                    case WebExceptionStatus.NameResolutionFailure:
+                        return "NoNetwork";
+                    case WebExceptionStatus.ConnectFailure:
+                        return "NetworkNotAllowAccess";
+                    case WebExceptionStatus.ProtocolError:
+                        return "ServerRespondError";
+                    default:
+                        return "Failed";
+                }
+            }
+            catch (Exception)
+            {
+                return "Failed";
+            }
+        }
+    }
+}
