@@ -49,6 +49,15 @@ namespace AppTransUI.Properties {
             }
         }
         
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://www.vendor.example/update/update.xml")]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public string UpdateUrl {
+            get {
+                return ((string)(this["UpdateUrl"]));
+            }
+        }
+        
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

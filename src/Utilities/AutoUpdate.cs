@@ -406,7 +406,7 @@ namespace AppTransUI.Utilities
         /// get update file cache path.
         /// </summary>
         /// <returns></returns>
-        private string GetUpdateCachePath()
+        internal string GetUpdateCachePath()
         {
             string CachePath = "";
             Register reg = new Register(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders\", RegDomain.LocalMachine);

@@ -1,9 +1,8 @@
-using ImobiePodLib;
-using ImobiePodLib.CPod;
-using ImobiePodLib.Parsers;
-using ImobiePodLib.Transfer;
-using ImobiePodLib.Transfer.AppOperate;
-using ImobiePodLib.Transfer.Entity;
+using CalrivioPodLib;
+using CalrivioPodLib.CPod;
+using CalrivioPodLib.Transfer;
+using CalrivioPodLib.Transfer.AppOperate;
+using CalrivioPodLib.Transfer.Entity;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -312,7 +311,7 @@ namespace AppTransUI.ViewModel
         /// <param name="parms"></param>
         private void Progress_AppAllCompleteEvent(string MessID, params object[] parms)
         {
-            // Kept so that OnTick can pass the completion parameters to ResultViewModel once the
+            // Kept so that OnTick can pass the completion parameters to ResultDetailViewModel once the
             // close timer fires.
             completeParms = parms;
 
@@ -411,12 +410,12 @@ namespace AppTransUI.ViewModel
                         IPod ipod = CIPodManager.getInstence().GetCIPodByKey(_identify);
                         //重新加载列表 
 
-                        ImobiePodLib.Applications.ApplicationEntry findAppEntry = ipod.ApplicationManager
+                        CalrivioPodLib.Applications.ApplicationEntry findAppEntry = ipod.ApplicationManager
                                  .ParseAppList().Find(a => a.AppKey == AppKey);
                         if (findAppEntry != null)
                         {
                             bool IsExistApp = false;
-                            ImobiePodLib.Applications.ApplicationEntry appEntry = ipod.ApplicationManager.getAppPlist(findAppEntry.AppKey, "iTunesMetadata.plist", findAppEntry);
+                            CalrivioPodLib.Applications.ApplicationEntry appEntry = ipod.ApplicationManager.getAppPlist(findAppEntry.AppKey, "iTunesMetadata.plist", findAppEntry);
                             var appDeatil = new AppTransDetailViewModel(appEntry);
                             // Every row whose AppKey matches is marked as existing, even when the
                             // transfer did not succeed, so a failed item never adds a duplicate
@@ -573,7 +572,7 @@ namespace AppTransUI.ViewModel
                     // blocks this dispatcher callback until the user closes it.
                     AppTransUI.View.ResultView resultView = new AppTransUI.View.ResultView();
                     List<RsultInfoEntity> rsultInfoEntityList = Progress.RsultInfoEntityList;
-                    var resultVM = new ResultViewModel(completeParms, rsultInfoEntityList);
+                    var resultVM = new ResultDetailViewModel(completeParms, rsultInfoEntityList);
                     resultView.DataContext = resultVM;
                     resultView.Owner = MainViewManage.getInstence().MainWindowObject;
                     resultView.ShowDialog();
@@ -625,16 +624,16 @@ namespace AppTransUI.ViewModel
         {
             // Device types other than iPad, the two iPhone types and iPod touch return "", which
             // leaves the image path empty.
-            if (ipod.DeviceInfo.DeviceType == ImobiePodLib.IPodDevice.FileSystems.DeviceTypeEnum.AppleIPad)
+            if (ipod.DeviceInfo.DeviceType == CalrivioPodLib.IPodDevice.FileSystems.DeviceTypeEnum.AppleIPad)
             {
                 return "/Resources/image/Progress/ipad.png";
             }
-            else if (ipod.DeviceInfo.DeviceType == ImobiePodLib.IPodDevice.FileSystems.DeviceTypeEnum.Apple4Iphone ||
-                ipod.DeviceInfo.DeviceType == ImobiePodLib.IPodDevice.FileSystems.DeviceTypeEnum.OldModelAppleIphone2G)
+            else if (ipod.DeviceInfo.DeviceType == CalrivioPodLib.IPodDevice.FileSystems.DeviceTypeEnum.Apple4Iphone ||
+                ipod.DeviceInfo.DeviceType == CalrivioPodLib.IPodDevice.FileSystems.DeviceTypeEnum.OldModelAppleIphone2G)
             {
                 return "/Resources/image/Progress/iphone.png";
             }
-            else if (ipod.DeviceInfo.DeviceType == ImobiePodLib.IPodDevice.FileSystems.DeviceTypeEnum.AppleIPodTouch)
+            else if (ipod.DeviceInfo.DeviceType == CalrivioPodLib.IPodDevice.FileSystems.DeviceTypeEnum.AppleIPodTouch)
             {
                 return "/Resources/image/Progress/ipod.png";
             }

@@ -23,8 +23,8 @@ namespace AppTransUI.ViewModel
         /// </summary>
         public delegate bool ErrorEventHandler();
         /// <summary>
-        /// Constructors without a ButtonType keep NoButton, which SetButton still turns into a
-        /// single OK button.
+        /// Constructors without a ButtonType keep NoButton, which SetButton turns into a single OK
+        /// button, as it does Ok.
         /// </summary>
         private ButtonType _buttonType = ButtonType.NoButton;
         private DispatcherTimer _timer = new DispatcherTimer();
@@ -166,7 +166,7 @@ namespace AppTransUI.ViewModel
         private void SetButton()
         {
             //根据类型添加按钮
-            if (this._buttonType == ButtonType.NoButton)
+            if (this._buttonType == ButtonType.NoButton || this._buttonType == ButtonType.Ok)
             {
                 this.ConfirmButtonVisibility = System.Windows.Visibility.Visible;
                 this.AllConfirmButtonVisibility = System.Windows.Visibility.Collapsed;

@@ -8,12 +8,10 @@ using System.Windows;
 using System.Windows.Input;
 using AppTransUI.Utilities;
 using AppTransUI.View;
-using ImobiePodLib;
-using ImobiePodLib.CommonEnum;
-using ImobiePodLib.iPhone;
-using ImobiePodLib.Transfer;
-using ImobiePodLib.Transfer.Entity;
-using ImobiePodLib.Transfer.Subscribe;
+using CalrivioPodLib;
+using CalrivioPodLib.CommonEnum;
+using CalrivioPodLib.Transfer;
+using CalrivioPodLib.Transfer.Entity;
 
 namespace AppTransUI.ViewModel
 {
@@ -51,6 +49,22 @@ namespace AppTransUI.ViewModel
             }
 
 
+        }
+
+        /// <summary>
+        /// The completion parameters of the transfer are its success, failure and skip counts.
+        /// </summary>
+        public ResultDetailViewModel(object[] completeParms, List<RsultInfoEntity> progressList)
+            : this(progressList)
+        {
+            if (completeParms != null && completeParms.Length >= 3)
+            {
+                SuccessCount = completeParms[0].ToString();
+                FailCount = completeParms[1].ToString();
+                SkippedCount = completeParms[2].ToString();
+            }
+            IsAllSuccess = FailCount == "0" && SkippedCount == "0";
+            Message = LanguageResManager.GetResourceValue(IsAllSuccess ? "MSG_Result_AllSuccess" : "MSG_Result_NotAllSuccess");
         }
 
         #region 属性定义
