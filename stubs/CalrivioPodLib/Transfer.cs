@@ -46,8 +46,6 @@ namespace CalrivioPodLib.Transfer.Entity
 
 namespace CalrivioPodLib.Transfer.AppOperate
 {
-    using CalrivioPodLib.Transfer;
-
     public enum ArchiveTypeEnum
     {
         App,
