@@ -95,8 +95,8 @@ namespace AppTransUI.Utilities
 
                     string updateEntity = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
                                           "<plist>" +
-                                          "<FilePath>" + LocalFilePath + "</FilePath>" +
-                                          "<URI>" + UpdatePath + "</URI>" +
+                                          "<FilePath>" + System.Security.SecurityElement.Escape(LocalFilePath) + "</FilePath>" +
+                                          "<URI>" + System.Security.SecurityElement.Escape(UpdatePath) + "</URI>" +
                                           "</plist>";
 
                     IInterProcessConnection channel = null;
@@ -182,9 +182,11 @@ namespace AppTransUI.Utilities
                             }
                             catch(Exception ex)
                             {
-                                channel.Dispose();
+                                if (channel != null)
+                                    channel.Dispose();
                                 LogMessager.Write(string.Format("StackTrace:{0}---Message:{1}", ex.StackTrace, ex.Message), LogMessager.LogMessageType.Error);
-                                p.Kill();
+                                if (!p.HasExited)
+                                    p.Kill();
                             }
                             switch (result)
                             {
@@ -219,7 +221,8 @@ namespace AppTransUI.Utilities
                         }
                         else
                         {
-                            p.Kill();
+                            if (!p.HasExited)
+                                p.Kill();
                             response = UpdateStatueEnum.Failed;
                             return;
                         }
@@ -289,21 +292,30 @@ namespace AppTransUI.Utilities
             if (hwp != null)
             {
                 long fileLength = hwp.ContentLength;
-                Stream stream = hwp.GetResponseStream();
-                Stream fst = new FileStream(FilePath, FileMode.Append, FileAccess.Write, FileShare.Write);
                 long downSize = 0;
-                byte[] buffer = new byte[1024];
-                int size = stream.Read(buffer, 0, buffer.Length);
-                while (size > 0)
+                try
                 {
-                    downSize = size + downSize;
-                    Application.DoEvents();
-                    fst.Write(buffer, 0, size);
-                    size = stream.Read(buffer, 0, buffer.Length);
+                    using (hwp)
+                    using (Stream stream = hwp.GetResponseStream())
+                    using (Stream fst = new FileStream(FilePath, FileMode.Create, FileAccess.Write, FileShare.Write))
+                    {
+                        byte[] buffer = new byte[1024];
+                        int size = stream.Read(buffer, 0, buffer.Length);
+                        while (size > 0)
+                        {
+                            downSize = size + downSize;
+                            Application.DoEvents();
+                            fst.Write(buffer, 0, size);
+                            size = stream.Read(buffer, 0, buffer.Length);
+                        }
+                    }
                 }
-                fst.Close();
-                stream.Close();
-                response = UpdateStatueEnum.Success;
+                catch (IOException)
+                {
+                    // 连接中断：已下载的长度不足，下面返回失败
+                }
+                // 长度未知(-1)时无法核对
+                response = fileLength < 0 || downSize == fileLength ? UpdateStatueEnum.Success : UpdateStatueEnum.Failed;
             }
             else
             { 
@@ -409,7 +421,7 @@ namespace AppTransUI.Utilities
         internal string GetUpdateCachePath()
         {
             string CachePath = "";
-            Register reg = new Register(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders\", RegDomain.LocalMachine);
+            Register reg = new Register(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders\", RegDomain.CurrentUser);
                 if (reg.IsSubKeyExist())
                 {
                     object temp=reg.ReadRegeditKey("AppData");

@@ -34,13 +34,18 @@ namespace AppTransUI.Utilities
             // check, so it is only opened, and then closed, for a non-empty list.
             if (scanAppList != null && scanAppList.Count > 0 && this._iphone.InitAppIconSpringBoard())
             {
-                _deviceDisplayAppDict = _iphone.GetAppKeyAndDisplayName();
-                foreach (CalrivioPodLib.Applications.ApplicationEntry item in scanAppList)
+                try
                 {
-                    CheckAppKeyIsExistAndToScanList(checkAppList, item);
+                    _deviceDisplayAppDict = _iphone.GetAppKeyAndDisplayName();
+                    foreach (CalrivioPodLib.Applications.ApplicationEntry item in scanAppList)
+                    {
+                        CheckAppKeyIsExistAndToScanList(checkAppList, item);
+                    }
                 }
-                // Not reached if the loop throws, so the connection would then stay open.
-                _iphone.CloseAppIconconnect();
+                finally
+                {
+                    _iphone.CloseAppIconconnect();
+                }
             }
 
             return checkAppList;

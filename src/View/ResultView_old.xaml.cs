@@ -59,8 +59,10 @@ namespace AppTransUI.View
         /// </summary>
         private void CloseBtn_Click(object sender, RoutedEventArgs e)
         {
-            // Releases the like-page browser before the window closes.
-            wb.Dispose();
+            // Releases the like-page browser before the window closes. It is null when
+            // Window_Loaded failed before creating it.
+            if (wb != null)
+                wb.Dispose();
             //向操作系统请求释放内存 
             System.Diagnostics.Process currentProcess = System.Diagnostics.Process.GetCurrentProcess();
 
@@ -152,11 +154,11 @@ namespace AppTransUI.View
             try
             {
                 Point p = this.SetLoctionXY();
-                // Screen position for the overlays: this window's origin, plus likeBrowsers'
-                // offset inside it, plus the owner's origin. For example, Left 100 + p.X 20 +
-                // Owner.Left 50 gives 170. A null Owner throws here, and the catch only logs it.
-                double left = Left + p.X + Owner.Left;
-                double top = Top + p.Y + Owner.Top;
+                // Screen position for the overlays: this window's origin, which is already on
+                // the screen, plus likeBrowsers' offset inside it. For example, Left 100 + p.X 20
+                // gives 120.
+                double left = Left + p.X;
+                double top = Top + p.Y;
 
                 wbo = new WebBrowserOverlay(likeBrowsers, left, top);
                 wb = wbo.WebBrowser;

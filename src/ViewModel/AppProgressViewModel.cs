@@ -477,8 +477,9 @@ namespace AppTransUI.ViewModel
                 }
                 #endregion
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogMessager.Write(string.Format("StackTrace:{0}---Message:{1}", ex.StackTrace, ex.Message), LogMessager.LogMessageType.Error);
             }
         }
 

@@ -722,24 +722,22 @@ namespace AppTransUI.ViewModel
                                     }
 
                                     // With a single conflict, a Yes/No dialog is shown. The
-                                    // wording depends on a Version comparison: a source of 2.1
+                                    // wording depends on CompareAppVersion: a source of 2.1
                                     // against an installed 2.0 gives the upgrade text, 1.9 gives
-                                    // the downgrade text, and equal versions give the plain
-                                    // "exists" text.
+                                    // the downgrade text, and equal or unreadable versions give
+                                    // the plain "exists" text.
                                     if (appToCover != null && appToCover.Count() == 1)
                                     {
                                         string tempStr_AppExisted = string.Format(LanguageResManager.GetResourceValue("MSG_ReadyToTrans_Exist"), appToCover[0].AppName);
 
                                         // First() cannot throw here, because appToCover only holds
                                         // items whose AppKey was found in _listForInstallApp.
-                                        // AppVersion must parse as a Version, or the constructor
-                                        // throws.
                                         AppTransDetailViewModel _appExitmodel = _listForInstallApp.Where(p => p.AppKey == appToCover[0].AppKey).First();
-                                        if (new Version(appToCover[0].AppVersion) > new Version(_appExitmodel.AppVersion))
+                                        if (CompareAppVersion(appToCover[0].AppVersion, _appExitmodel.AppVersion) > 0)
                                         {
                                             tempStr_AppExisted = string.Format(LanguageResManager.GetResourceValue("MSG_ReadyToTrans_Upgrade"), appToCover[0].AppName);
                                         }
-                                        else if (new Version(appToCover[0].AppVersion) < new Version(_appExitmodel.AppVersion))
+                                        else if (CompareAppVersion(appToCover[0].AppVersion, _appExitmodel.AppVersion) < 0)
                                         {
                                             tempStr_AppExisted = string.Format(LanguageResManager.GetResourceValue("MSG_ReadyToTrans_Downgrade"), appToCover[0].AppName);
                                         }
@@ -778,11 +776,11 @@ namespace AppTransUI.ViewModel
                                                 string tempStr_AppExisted = string.Format(LanguageResManager.GetResourceValue("MSG_ReadyToTrans_Exist"), item_app.AppName);
 
                                                 AppTransDetailViewModel appExitmodel = _listForInstallApp.Where(p => p.AppKey == item_app.AppKey).First();
-                                                if (new Version(item_app.AppVersion) > new Version(appExitmodel.AppVersion))
+                                                if (CompareAppVersion(item_app.AppVersion, appExitmodel.AppVersion) > 0)
                                                 {
                                                     tempStr_AppExisted = string.Format(LanguageResManager.GetResourceValue("MSG_ReadyToTrans_Upgrade"), item_app.AppName);
                                                 }
-                                                else if (new Version(item_app.AppVersion) < new Version(appExitmodel.AppVersion))
+                                                else if (CompareAppVersion(item_app.AppVersion, appExitmodel.AppVersion) < 0)
                                                 {
                                                     tempStr_AppExisted = string.Format(LanguageResManager.GetResourceValue("MSG_ReadyToTrans_Downgrade"), item_app.AppName);
                                                 }
@@ -845,8 +843,9 @@ namespace AppTransUI.ViewModel
                                 }
                                 _AppProgressView.DataContext = AppProgVm;
                                 _AppProgressView.Owner = AppTransUI.Utilities.MainViewManage.getInstence().MainWindowObject;
-                                // The selection in the source-side ListView is cleared before the
-                                // modal progress window opens.
+                                // The selection in the receiving ListView is cleared before the
+                                // modal progress window opens, which then selects the apps that
+                                // arrive there.
                                 if (transLeftOrRight == "toLeft")
                                 {
                                     AppTransUI.Utilities.MainViewManage.getInstence().MainWindowObject.leftAppListView.SelectedItems.Clear();
@@ -862,6 +861,25 @@ namespace AppTransUI.ViewModel
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// 比较两个应用版本，只看开头的数字部分："1.0b" 按 1.0，"3" 按 3.0；无法读出时视为相同
+        /// </summary>
+        private static int CompareAppVersion(string version, string otherVersion)
+        {
+            Version left, right;
+            if (Version.TryParse(LeadingVersion(version), out left) && Version.TryParse(LeadingVersion(otherVersion), out right))
+            {
+                return left.CompareTo(right);
+            }
+            return 0;
+        }
+
+        private static string LeadingVersion(string version)
+        {
+            string digits = System.Text.RegularExpressions.Regex.Match(version ?? "", @"^\d+(\.\d+){0,3}").Value;
+            return digits.Contains(".") ? digits : digits + ".0";
         }
 
         /// <summary>

@@ -107,10 +107,6 @@ namespace AppTransUI.ViewModel
             string filePath = Path.Combine(AutoUpdate.getInstence().GetUpdateCachePath(), Path.GetFileName(new Uri(uri).LocalPath));
             Thread downThread = new Thread(() =>
             {
-                if (File.Exists(filePath))
-                {
-                    File.Delete(filePath);
-                }
                 UpdateStatueEnum response;
                 AutoUpdate.getInstence().DownFile(filePath, uri, out response);
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>

@@ -48,6 +48,14 @@ namespace AppTransUI.Tests
                     {
                         context.Response.OutputStream.Write(Body, 0, Body.Length);
                     }
+                    else if (context.Request.Url.AbsolutePath == "/cut.exe")
+                    {
+                        // The connection drops after part of the promised body.
+                        context.Response.ContentLength64 = 100000;
+                        context.Response.OutputStream.Write(Body, 0, Body.Length);
+                        context.Response.Abort();
+                        continue;
+                    }
                     else
                     {
                         context.Response.StatusCode = 404;
@@ -70,7 +78,8 @@ namespace AppTransUI.Tests
         {
             int port = FreePort();
             string file = Path.Combine(Path.GetTempPath(), "AppTransUI.Tests.setup.exe");
-            File.Delete(file);
+            // Left by an earlier, longer download: the new body replaces it.
+            File.WriteAllBytes(file, new byte[] { 9, 9, 9, 9, 9, 9, 9, 9 });
             using (HttpListener server = StartServer(port))
             {
                 Assert.Equal(UpdateStatueEnum.Success, Download("http://127.0.0.1:" + port + "/setup.exe", file));
@@ -87,6 +96,8 @@ namespace AppTransUI.Tests
             using (HttpListener server = StartServer(port))
             {
                 Assert.Equal(UpdateStatueEnum.ServerRespondError, Download("http://127.0.0.1:" + port + "/missing.exe", file));
+                Assert.Equal(UpdateStatueEnum.Failed, Download("http://127.0.0.1:" + port + "/cut.exe", file));
+                File.Delete(file);
             }
             Assert.Equal(UpdateStatueEnum.NetworkNotAllowAccess, Download("http://127.0.0.1:" + FreePort() + "/setup.exe", file));
             Assert.False(File.Exists(file));

@@ -16,8 +16,8 @@ namespace AppTransUI.AttachBehavior.ListItem
         public static readonly DependencyProperty IsSelectAllProperty =DependencyProperty.RegisterAttached("IsSelectAll", typeof(bool), typeof(ListSelectedBehavior), new FrameworkPropertyMetadata(PropertyChanged));
 
         /// <summary>
-        /// This field is shared by all ListViews. Any key pressed with Ctrl held sets it, and it is
-        /// cleared only after Ctrl+A is handled.
+        /// This field is shared by all ListViews. Any key pressed with Ctrl held sets it; a key
+        /// pressed without Ctrl, or handling Ctrl+A, clears it.
         /// </summary>
         static string keyDownCtrlA = "";
 
@@ -97,9 +97,8 @@ namespace AppTransUI.AttachBehavior.ListItem
         /// <param name="ischeck">选择是否</param>
         private static void AllSelectListItem(ListView listView,bool ischeck)
         {
-            // With ischeck false, each flag is inverted rather than cleared. For example, three
-            // items with two checked end with only the third checked. An empty source, or one that
-            // is not an ObservableCollection, changes nothing.
+            // With ischeck false, every item is unchecked and deselected. An empty source, or one
+            // that is not an ObservableCollection, changes nothing.
             ObservableCollection<AppTransDetailViewModel> LstData = (listView.ItemsSource as ObservableCollection<AppTransDetailViewModel>);
             if (LstData != null && LstData.Count > 0)
             {
@@ -115,16 +114,8 @@ namespace AppTransUI.AttachBehavior.ListItem
                 {
                     foreach (AppTransDetailViewModel vmItem in LstData)
                     {
-                        if (!vmItem.IsChecked)
-                        {
-                            vmItem.IsChecked = true;
-                            listView.SelectedItems.Add(vmItem);
-                        }
-                        else
-                        {
-                            vmItem.IsChecked = false;
-                            listView.SelectedItems.Remove(vmItem);
-                        }
+                        vmItem.IsChecked = false;
+                        listView.SelectedItems.Remove(vmItem);
                     }
                 }
             }
@@ -163,6 +154,10 @@ namespace AppTransUI.AttachBehavior.ListItem
             if ((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
             {
                 keyDownCtrlA = "ctrl";
+            }
+            else
+            {
+                keyDownCtrlA = "";
             }
         }
 
