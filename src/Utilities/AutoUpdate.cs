@@ -309,13 +309,14 @@ namespace AppTransUI.Utilities
                             size = stream.Read(buffer, 0, buffer.Length);
                         }
                     }
+                    // 长度未知(-1)时无法核对
+                    response = fileLength < 0 || downSize == fileLength ? UpdateStatueEnum.Success : UpdateStatueEnum.Failed;
                 }
                 catch (IOException)
                 {
-                    // 连接中断：已下载的长度不足，下面返回失败
+                    // 连接中断或文件无法写入
+                    response = UpdateStatueEnum.Failed;
                 }
-                // 长度未知(-1)时无法核对
-                response = fileLength < 0 || downSize == fileLength ? UpdateStatueEnum.Success : UpdateStatueEnum.Failed;
             }
             else
             { 
