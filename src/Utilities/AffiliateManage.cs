@@ -432,7 +432,7 @@ namespace AppTransUI.Utilities
 
         int elementsCount = dictElement.Count;
         // One slot per dictionary entry, so valid indexes run from 0 to Count - 1.
-        string[] lyz = new string[elementsCount];
+        string[] fragments = new string[elementsCount];
         foreach (var ele in dictElement)
         {
             if (ele.Value == null)
@@ -458,7 +458,7 @@ namespace AppTransUI.Utilities
                 // the fragment is dropped. A repeated index keeps whichever entry is enumerated
                 // last.
                 int index = Convert.ToInt32(arrtemp[0]);
-                lyz[index] = arrtemp[1];
+                fragments[index] = arrtemp[1];
             }
             catch (Exception ex)
             {
@@ -466,10 +466,10 @@ namespace AppTransUI.Utilities
             }
         }
 
-        if (lyz != null && lyz.Count() > 0)
+        if (fragments != null && fragments.Count() > 0)
         {
             StringBuilder sb = new StringBuilder();
-            foreach (var item in lyz)
+            foreach (var item in fragments)
             {
                 // Empty slots are skipped, so gaps in the numbering do not change the joined text.
                 if (!string.IsNullOrEmpty(item))

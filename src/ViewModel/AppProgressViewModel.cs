@@ -290,7 +290,7 @@ namespace AppTransUI.ViewModel
             RegistMethod();
         }
 
-        private double m;
+        private double _maxTotalPercent;
         /// <summary>
         /// 注册方法
         /// </summary>
@@ -510,16 +510,16 @@ namespace AppTransUI.ViewModel
             CurrentProrgess = Math.Round((((double)percentComplete * (double)ProgramWidth) / 100), 2);
             CurrProgressValues = Math.Round((double)percentComplete, 2) + "%";
             TotalProrgess = ((double)totalPercent * (double)ProgramWidth) / 100;
-            // m keeps the highest total percent seen by this instance, so the total percent text
-            // never goes backwards even when totalPercent drops. The total bar on the line above
-            // still follows the raw value.
-            if (m < totalPercent)
+            // _maxTotalPercent keeps the highest total percent seen by this instance, so the total
+            // percent text never goes backwards even when totalPercent drops. The total bar on the
+            // line above still follows the raw value.
+            if (_maxTotalPercent < totalPercent)
             {
-                m = totalPercent;
+                _maxTotalPercent = totalPercent;
             }
             // Rounded to whole percent, e.g. 42.6 shows as "43%". The current-item text is rounded
             // to two places, which does nothing to a value that came from an int.
-            TotalProgressValues = Math.Round((double)m, 0) + "%";
+            TotalProgressValues = Math.Round(_maxTotalPercent, 0) + "%";
             ProgressMessage = AppTransUI.Utilities.LanguageResManager.GetResourceValue(status);
         }
 

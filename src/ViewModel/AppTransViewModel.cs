@@ -949,7 +949,7 @@ namespace AppTransUI.ViewModel
             ToolsHelper.RegisterInfo.SoftwareInfo sInfo = ToolsHelper.RegisterInfo.SoftwareInfo.getInstence();
             if (ToolsHelper.Tool.CommonTools.CheckiTunesInstall())
             {
-                if (this.CheckAnglingDLL())
+                if (this.CheckDllSigners())
                 {
                     if (sInfo.CheckiTunesIsSupportedBySoftware() == true)
                     {
@@ -1390,10 +1390,10 @@ namespace AppTransUI.ViewModel
         }
 
         /// <summary>
-        /// 检查掂连dll是否应该
+        /// 检查相关dll的签名是否正常
         /// </summary>
         /// <returns>true 正常，false 不正常</returns>
-        private bool CheckAnglingDLL()
+        private bool CheckDllSigners()
         {
             bool result = false;
             try

@@ -218,32 +218,32 @@ namespace AppTransUI.ViewModel
 
             // Rows are built on a worker thread. Each Add is queued to the dispatcher, because a
             // bound ObservableCollection must be changed on the UI thread.
-            Thread getThumbnailThread = new Thread(() =>
+            Thread fillRowsThread = new Thread(() =>
             {
                 // A null or empty list adds nothing and leaves TotalMessageCount unchanged.
                 // showResultDetail clears it beforehand in that case.
                 if (_progressList != null && _progressList.Count > 0)
                 {
-                    foreach (RsultInfoEntity RsultInfoEnt in _progressList)
+                    foreach (RsultInfoEntity resultInfo in _progressList)
                     {
-                        RsultInfoEntityViewModel RsultInfoEntity = new RsultInfoEntityViewModel();
-                        RsultInfoEntity.ProgressEventName = RsultInfoEnt.ProgressEventName;
-                        RsultInfoEntity.ResultType = RsultInfoEnt.ResultType.ToString();
-                        RsultInfoEntity.ResultRemark = RsultInfoEnt.ReasonText;
+                        RsultInfoEntityViewModel resultRow = new RsultInfoEntityViewModel();
+                        resultRow.ProgressEventName = resultInfo.ProgressEventName;
+                        resultRow.ResultType = resultInfo.ResultType.ToString();
+                        resultRow.ResultRemark = resultInfo.ReasonText;
                         // With format arguments, the localised text for ReasonText serves as the
                         // format string; otherwise it is shown as is. Both branches overwrite the
                         // raw ReasonText assigned just above.
-                        if (RsultInfoEnt.FormatArgument != null && RsultInfoEnt.FormatArgument.Length > 0)
+                        if (resultInfo.FormatArgument != null && resultInfo.FormatArgument.Length > 0)
                         {
-                            RsultInfoEntity.ResultRemark = string.Format(LanguageResManager.GetResourceValue(RsultInfoEnt.ReasonText), RsultInfoEnt.FormatArgument);
+                            resultRow.ResultRemark = string.Format(LanguageResManager.GetResourceValue(resultInfo.ReasonText), resultInfo.FormatArgument);
                         }
                         else
                         {
-                            RsultInfoEntity.ResultRemark = LanguageResManager.GetResourceValue(RsultInfoEnt.ReasonText);
+                            resultRow.ResultRemark = LanguageResManager.GetResourceValue(resultInfo.ReasonText);
                         }
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            ResultDetailCollection.Add(RsultInfoEntity);
+                            ResultDetailCollection.Add(resultRow);
                         }));
                     }
                     // Queued after every Add at the same priority, so it runs after them and the
@@ -265,7 +265,7 @@ namespace AppTransUI.ViewModel
 
             });
 
-            getThumbnailThread.Start();
+            fillRowsThread.Start();
         }
 
         private void ShowTransferSuccessDetailed()
