@@ -605,8 +605,7 @@ namespace AppTransUI.Utilities
                     string[] arrTemp = _value.Split('|');
                     if (arrTemp != null && arrTemp.Length > 1)
                     {
-                        var output = arrTemp[1];
-                        return output;
+                        return arrTemp[1];
                     }
 
                     return "";

@@ -342,7 +342,7 @@ namespace AppTransUI.Utilities
         {
             XDocument doc = XDocument.Load(LocalConfPath);
             IEnumerable<XElement> elements = doc.Root.Elements("software").Elements("update").Where(e => e.Parent.Attribute("name").Value.Trim() == ToolsHelper.RegisterInfo.SoftwareInfo.ProgramAppName &&
-                new Version(e.Element("version").Value.ToString()) > GetLocalAppVersion());
+                new Version(e.Element("version").Value) > GetLocalAppVersion());
             List<UpdateInfo> list = null;
             UpdateInfo info = null;
             if (elements != null && elements.Count() > 0)
@@ -371,7 +371,7 @@ namespace AppTransUI.Utilities
                     {
                         info.ReleaseDateTime = DateTime.Now;
                     }
-                    info.MustUpdate = item.Element("mustupdate").Value.Trim() == "1" ? true : false;
+                    info.MustUpdate = item.Element("mustupdate").Value.Trim() == "1";
                     info.UpdateURI = item.Element("uri").Value.Trim();
                     info.ReleaseLogList = GetUpdateLog(item.Attribute("datetime").Value.Trim(), item);
                     info.Remark = item.Element("remark").Value.Trim();
@@ -407,7 +407,7 @@ namespace AppTransUI.Utilities
                     log = new ReleaseLog()
                     {
                         LogType = item.Attribute("type").Value.Trim(),
-                        Display = item.Attribute("display").Value.Trim() == "true" ? true : false,
+                        Display = item.Attribute("display").Value.Trim() == "true",
                         Detail = item.Value.Trim()
                     };
                     list.Add(log);

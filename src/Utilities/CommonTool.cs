@@ -23,7 +23,7 @@ namespace AppTransUI.Utilities
             {
                 Process.Start(WebUrl);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -60,7 +60,7 @@ namespace AppTransUI.Utilities
                 {
                     Process.Start(strMailWeb);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     string strMessgge = LanguageResManager.GetResourceValue("MSG_About_NoEmail");
                     MessageViewModel vm = new MessageViewModel(strMessgge);
@@ -75,12 +75,12 @@ namespace AppTransUI.Utilities
                         {
                             if (tempwindow is AboutWindow)
                             {
-                                view.Owner = tempwindow as AboutWindow;
+                                view.Owner = tempwindow;
                                 break;
                             }
                             else if (tempwindow is RegisterWindow)
                             {
-                                view.Owner = tempwindow as RegisterWindow;
+                                view.Owner = tempwindow;
                                 break;
                             }
                         }
@@ -145,7 +145,7 @@ namespace AppTransUI.Utilities
                         destFilesDir = System.IO.Path.Combine(destFilesDir, AppDomain.CurrentDomain.FriendlyName.Split('.')[0]);
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                 }
             

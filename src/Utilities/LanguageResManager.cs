@@ -24,7 +24,7 @@ namespace AppTransUI.Utilities
             {
                 Culture = AppTransUI.Properties.Settings.Default.Culture.Trim();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -59,7 +59,7 @@ namespace AppTransUI.Utilities
                 AppTransUI.Properties.Settings.Default.Culture = Culture;
                 AppTransUI.Properties.Settings.Default.Save();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }

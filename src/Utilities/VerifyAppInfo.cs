@@ -17,8 +17,7 @@ namespace AppTransUI.Utilities
             this._ipod = ipod;
             if (this._ipod != null)
             {
-                object obj = this._ipod.FileSystem.GetProvider();
-                this._iphone = obj == null ? null : (IPhoneConnector.IPhone)obj;
+                this._iphone = (IPhoneConnector.IPhone)this._ipod.FileSystem.GetProvider();
             }
         }
 

@@ -74,9 +74,7 @@ namespace AppTransUI.View
             // Assumes DataContext is an AppTransViewModel set before load; otherwise model is null
             // and the next line throws.
             var model = this.DataContext as AppTransViewModel;
-            IntPtr ipt = new WindowInteropHelper(this).Handle;
-
-            model.WindowIntPtr = ipt;
+            model.WindowIntPtr = new WindowInteropHelper(this).Handle;
             model.MonitorMethod();
 
 
@@ -188,7 +186,7 @@ namespace AppTransUI.View
             RegisterWindow registerWin = new RegisterWindow();
             // The owner comes from the shared MainViewManage instance, not from this window; if it
             // is unset the dialog opens without an owner.
-            registerWin.Owner = MainViewManage.getInstence().MainWindowObject as AppTransView;
+            registerWin.Owner = MainViewManage.getInstence().MainWindowObject;
             RegisterWindowViewModel rvm = new RegisterWindowViewModel();
             registerWin.DataContext = rvm;
             registerWin.ShowDialog();

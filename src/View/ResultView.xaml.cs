@@ -190,8 +190,7 @@ namespace AppTransUI.View
         private Point SetLoctionXY()
         {
             // Top-left of likeBrowsers in this window's coordinates, in device-independent units.
-            Point p = likeBrowsers.TranslatePoint(new Point(0, 0), this);
-            return p;
+            return likeBrowsers.TranslatePoint(new Point(0, 0), this);
         }
 
         /// <summary>

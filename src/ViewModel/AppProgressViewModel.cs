@@ -317,8 +317,8 @@ namespace AppTransUI.ViewModel
 
             CurrentProrgess = ProgramWidth;
             TotalProrgess = ProgramWidth;
-            CurrProgressValues = "100%"; ;
-            TotalProgressValues = "100%"; ;
+            CurrProgressValues = "100%";
+            TotalProgressValues = "100%";
 
 
             // Runs on the UI thread through Invoke because the owned windows can only be touched
@@ -507,9 +507,9 @@ namespace AppTransUI.ViewModel
             // Converts a 0 to 100 percent into a bar length in the same units as ProgramWidth,
             // e.g. 50% of 360 gives 180. CurrentProrgess and TotalProrgess therefore hold lengths,
             // not percentages.
-            CurrentProrgess = Math.Round((((double)percentComplete * (double)ProgramWidth) / 100), 2);
+            CurrentProrgess = Math.Round(percentComplete * ProgramWidth / 100, 2);
             CurrProgressValues = Math.Round((double)percentComplete, 2) + "%";
-            TotalProrgess = ((double)totalPercent * (double)ProgramWidth) / 100;
+            TotalProrgess = totalPercent * ProgramWidth / 100;
             // _maxTotalPercent keeps the highest total percent seen by this instance, so the total
             // percent text never goes backwards even when totalPercent drops. The total bar on the
             // line above still follows the raw value.
@@ -648,8 +648,7 @@ namespace AppTransUI.ViewModel
         {
             try
             {
-                Action dele = null;
-                dele = () =>
+                Action dele = () =>
                 {
                     var MsgString = AppTransUI.Utilities.LanguageResManager.GetResourceValue("MSG_EndTransfer_Confirm");
                     var mesView = new AppTransUI.View.Dialog.MessageView();
