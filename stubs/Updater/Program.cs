@@ -14,22 +14,21 @@ namespace calriVioUpdate
     {
         private static void Main(string[] args)
         {
+            // Two instances: the next server stream is made before the answered one is disposed, so a client
+            // that connects again at once is not dropped with the old one.
+            NamedPipeServerStream pipe = new NamedPipeServerStream("DownLoadFile", PipeDirection.InOut, 2);
             while (true)
             {
-                using (NamedPipeServerStream pipe = new NamedPipeServerStream("DownLoadFile", PipeDirection.InOut, 1))
+                pipe.WaitForConnection();
+                StreamReader reader = new StreamReader(pipe, new UTF8Encoding(false));
+                StreamWriter writer = new StreamWriter(pipe, new UTF8Encoding(false)) { AutoFlush = true };
+                string message = reader.ReadLine();
+                if (message == "quit")
                 {
-                    pipe.WaitForConnection();
-                    StreamReader reader = new StreamReader(pipe, new UTF8Encoding(false));
-                    StreamWriter writer = new StreamWriter(pipe, new UTF8Encoding(false)) { AutoFlush = true };
-                    string message = reader.ReadLine();
-                    if (message == null)
-                    {
-                        continue;
-                    }
-                    if (message == "quit")
-                    {
-                        return;
-                    }
+                    return;
+                }
+                if (message != null)
+                {
                     try
                     {
                         writer.WriteLine(message == "ready" ? "ready" : Download(message));
@@ -39,6 +38,9 @@ namespace calriVioUpdate
                         // The client went away before the answer.
                     }
                 }
+                NamedPipeServerStream next = new NamedPipeServerStream("DownLoadFile", PipeDirection.InOut, 2);
+                pipe.Dispose();
+                pipe = next;
             }
         }
 
