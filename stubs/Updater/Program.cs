@@ -25,7 +25,10 @@ namespace calriVioUpdate
                 string message = reader.ReadLine();
                 if (message == "quit")
                 {
-                    return;
+                    // Exit at once: under Mono, returning from Main can wait up to a minute for an idle thread-pool
+                    // worker that the pipe's accept started.
+                    pipe.Dispose();
+                    Environment.Exit(0);
                 }
                 if (message != null)
                 {
